@@ -27,7 +27,7 @@ public class JeuTests
 
 	static Transform Objet(string nom) => GameObject.Find(nom).transform;
 
-	static Agent agent(string nom) => (Agent)GameObject.Find(nom).GetComponent(typeof(Agent));
+	static Agent Boid(string nom) => (Agent)GameObject.Find(nom).GetComponent(typeof(Agent));
 
 	[Fact]
 	public void Demarrage()
@@ -57,7 +57,7 @@ public class JeuTests
 			Assert.Equal(Math.Max(Mathf.Sin(boid.argumentSin) + 1, 0.3f), a.transform.localScale.x, 5);
 		}
 
-		Agent agent2 = agent("Agent2");
+		Agent agent2 = Boid("Agent2");
 		agent2.transform.position = new Vector3(79, 0, 0);
 		agent2.directionVoulue = new Vector3(0, 0, 0);
 		int collisions = engine.nbCollisions;
@@ -72,7 +72,7 @@ public class JeuTests
 	[InlineData(0, -44, 0, 1)]
 	public void LeMurRepousseDeChaqueCote(float x, float y, float versX, float versY)
 	{
-		Agent agent2 = agent("Agent2");
+		Agent agent2 = Boid("Agent2");
 		agent2.transform.position = new Vector3(x, y, 0);
 		agent2.directionVoulue = new Vector3(0, 0, 0);
 		Trames("");
@@ -83,7 +83,7 @@ public class JeuTests
 	public void LaVitesseLimiteeGardeSaDirection()
 	{
 		Trames(""); // Agent2 demarre a la deuxieme trame
-		Agent agent2 = agent("Agent2");
+		Agent agent2 = Boid("Agent2");
 		agent2.transform.position = new Vector3(30, 20, 0);
 		agent2.directionVoulue = new Vector3(30, 40, 0);
 		Trames("");
