@@ -173,6 +173,16 @@ public class JeuTests
 		Trames("left 600 350");
 		Assert.Null(GameObject.Find(cible));
 		Assert.Equal(new[] { "Agent1", "Agent2", "Agent3", "Agent4" }, engine.lesAgents.Keys);
+
+		// Agent1 seul: ni centre de masse ni direction moyenne des autres
+		foreach (string autre in new[] { "Agent2", "Agent3", "Agent4" })
+		{
+			Objet(autre).position = new Vector3(20, 10, 0);
+			Trames("left 1000 550");
+		}
+		Trames("", 2);
+		Assert.Equal(new[] { "Agent1" }, engine.lesAgents.Keys);
+		Assert.False(float.IsNaN(Objet("Agent1").position.x));
 	}
 
 	[Fact]

@@ -70,6 +70,8 @@ public class Agent : MonoBehaviour
             if (a.name != this.name)
                 positionCentreDeMasse += a.transform.position;
         }
+        if (engine.lesAgents.Count == 1) //seul: pas de groupe
+            return new Vector3(0,0,0);
         positionCentreDeMasse /= (engine.lesAgents.Count - 1);
 		return (positionCentreDeMasse - this.transform.position) / engine.facteurRapprochement;
     }
@@ -93,6 +95,8 @@ public class Agent : MonoBehaviour
             if (a.name != this.name)
                 DirectionCentreDeMasse += ((Agent)(a.GetComponent(typeof(Agent)))).directionVoulue;
         }
+		if (engine.lesAgents.Count == 1) //seul: pas de direction a suivre
+			return new Vector3(0,0,0);
 		DirectionCentreDeMasse /= (engine.lesAgents.Count - 1);
 		return (DirectionCentreDeMasse - directionVoulue)/engine.facteurCohesion; //on soustrait la direction de la position courante pour avoir la difference et ne pas remplacer le mouvement par la vitesse
     }
