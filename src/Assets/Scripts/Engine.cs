@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class Engine : MonoBehaviour
 {
-	public const int facteur169 = 10;
+	public const int nbTokensDepart = 10;
 	public GameObject Agent1;
 	public Camera CameraOrtho1;   	/// les camera
 	public Camera CameraPerspective2;
@@ -95,7 +95,7 @@ public class Engine : MonoBehaviour
 			
 			//creation tokens
 			
-			for(int i=0; i<facteur169; i++){
+			for(int i=0; i<nbTokensDepart; i++){
 			creerToken(rand.Next(-demiLargeurScene,demiLargeurScene),rand.Next(-demiHauteurScene,demiHauteurScene));//placement des tokens
 			}
 
