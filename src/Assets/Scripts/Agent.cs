@@ -91,7 +91,7 @@ public class Agent : MonoBehaviour
     private Vector3 regle3() //3 : aller dans la meme direction
 	{
 		Vector3 DirectionCentreDeMasse = new Vector3(0,0,0); //position du centre de masse calcule
-		foreach(GameObject a in engine.lesAgents.Values){ //somme des vitesse des boids //6/7
+		foreach(GameObject a in engine.lesAgents.Values){ //somme des vitesse des boids
             if (a.name != this.name)
                 DirectionCentreDeMasse += ((Agent)(a.GetComponent(typeof(Agent)))).directionVoulue;
         }

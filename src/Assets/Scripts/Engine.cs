@@ -21,11 +21,11 @@ public class Engine : MonoBehaviour
 	public GUIText msTrameText;
 	public GUIText nbCollisionsText;
 	public GUIText nbFPSText;
-	public int numeroTrame = 0;			//3/7 numero de la trame courante
+	public int numeroTrame = 0;			//numero de la trame courante
 	public float tramesADate;
 	public float tempsRestantIntervalle = 0;
 	public float intervalleMAJ = 0.5f;
-	public int nbCollisions = 0; //3/7
+	public int nbCollisions = 0;
 	public  Texture balleTexture;
 	public Texture tokenTexture;
 
@@ -40,7 +40,6 @@ public class Engine : MonoBehaviour
     public int demiHauteurScene;
     public int demiLargeurScene;
     
-    //1/7
     public bool HUDEnabled = true;
 
 
@@ -48,7 +47,7 @@ public class Engine : MonoBehaviour
     public Color couleurAgent1 = Color.white;
     public Color couleurMurs = Color.white;
 
-	//5/4 creation random
+	//creation random
     public System.Random rand= new System.Random();
 	public int idAgent =1; //identifiant des boids
 	public SortedList<string, GameObject> lesAgents = new SortedList<string, GameObject>();
@@ -89,7 +88,7 @@ public class Engine : MonoBehaviour
         lesAgents.Add("Agent1",GameObject.Find("Agent1"));
     		//creation des boids random et bz
     	for(int i=0; i<9; i++){
-			creerBoid(rand.Next(-demiLargeurScene,demiLargeurScene),rand.Next(-demiHauteurScene,demiHauteurScene));//5/4 //placement des BOIDS
+			creerBoid(rand.Next(-demiLargeurScene,demiLargeurScene),rand.Next(-demiHauteurScene,demiHauteurScene));//placement des BOIDS
 			}
 			
 			
@@ -256,7 +255,7 @@ public class Engine : MonoBehaviour
     	string idA = "Agent"+idAgent;
 
 	    GameObject Agent = GameObject.CreatePrimitive(PrimitiveType.Sphere);
-        Agent.AddComponent("Agent");//5/5
+        Agent.AddComponent("Agent");
         
         Agent.name = idA;
 		Agent.transform.position = new Vector3(x, y, 0);
