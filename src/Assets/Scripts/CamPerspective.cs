@@ -57,9 +57,9 @@ public class CamPerspective : MonoBehaviour	//controle caméra perspective
 				}
 	}
 	
-	private void moveZ(float rendu){
-	if(rendu*-1f>=1 && rendu*-1f<=100){
-		this.transform.localPosition = new Vector3(transform.localPosition.x,transform.localPosition.y, rendu);
+	private void moveZ(float positionZ){
+	if(positionZ*-1f>=1 && positionZ*-1f<=100){
+		this.transform.localPosition = new Vector3(transform.localPosition.x,transform.localPosition.y, positionZ);
 	}
 	}
 	

@@ -271,11 +271,11 @@ public class Engine : MonoBehaviour
     public void creerToken(float x, float y)
     {
     	idToken++;
-    	string idA = "token"+idToken;
+    	string idT = "token"+idToken;
 
 	    GameObject token = GameObject.CreatePrimitive(PrimitiveType.Sphere);
         
-        token.name = idA;
+        token.name = idT;
 		token.transform.position = new Vector3(x, y, 0);
 		token.transform.localScale = new Vector3(2,2,2);
 		
