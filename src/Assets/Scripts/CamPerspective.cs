@@ -1,10 +1,6 @@
 using UnityEngine;
 public class CamPerspective : MonoBehaviour	//controle caméra perspective
 {
-	public CamPerspective ()
-	{
-	}
-
     void Start ()
     {        
     }
